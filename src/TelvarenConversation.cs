@@ -432,11 +432,11 @@ namespace RenriTia._0_
                             {
                                 if (count == 0)
                                 {
-                                    nsfInfo = new FileInfo((savePath + @"\" + nsfName + ".nsf"));
+                                    nsfInfo = new FileInfo(savePath);
                                 }
                                 else
                                 {
-                                    nsfInfo = new FileInfo((savePath + @"\" + nsfName + "(" + count.ToString() + ").nsf"));
+                                    nsfInfo = new FileInfo((Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf"));
                                 }
 
                                 if (globalVarTelvaren.splitSize.Contains("MB"))
@@ -445,19 +445,18 @@ namespace RenriTia._0_
                                 }
                                 else if (globalVarTelvaren.splitSize.Contains("GB"))
                                 {
-                                    maxSize = Convert.ToDouble(globalVarTelvaren.splitSize.Replace(" MB", "")) * 1024 * 1024 * 1024;
+                                    maxSize = Convert.ToDouble(globalVarTelvaren.splitSize.Replace(" GB", "")) * 1024 * 1024 * 1024;
                                 }
 
                                 if (Convert.ToDouble(nsfInfo.Length) >= maxSize)
                                 {
                                     count++;
                                     count++;
-                                    dbDirectory = null;
-                                    db = dbTem.CreateFromTemplate("", savePath + @"\" + nsfName + "(" + count.ToString() + ").nsf", true);
+                                    db = dbTem.CreateFromTemplate("", Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf", true);
                                     db.Title = System.Windows.Forms.Application.CompanyName;
                                     db.GrantAccess("Default", ACLLEVEL.ACLLEVEL_READER);
 
-                                    db = dbDirectory.OpenDatabase(savePath + @"\" + nsfName + "(" + count.ToString() + ").nsf");
+                                    db = dbDirectory.OpenDatabase(Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf");
 
                                 }
                             }
@@ -2282,8 +2281,8 @@ namespace RenriTia._0_
 
             foreach (DirectoryInfo fold in folders)
             {
-                CreateTarGZ(savePath + fold + ".tgz", savePath + fold);
-                Directory.Delete(savePath + fold, true);
+                CreateTarGZ(savePath + fold.Name + ".tgz", fold.FullName);
+                Directory.Delete(savePath + fold.Name, true);
 
             }
             globalVarTelvaren.processComplete = true;
