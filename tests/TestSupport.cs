@@ -25,6 +25,11 @@ namespace RenriTia._0_.Tests
         protected TestBase()
         {
             Directory.CreateDirectory(dir);
+            // The RTF and XPS paths leave their scratch HTML behind; it would rename later messages.
+            if (Directory.Exists(TelvarenConversation.tempPath))
+            {
+                Directory.Delete(TelvarenConversation.tempPath, true);
+            }
             foreach (FieldInfo field in typeof(globalVarTelvaren).GetFields())
             {
                 if (field.FieldType == typeof(bool))
@@ -60,7 +65,7 @@ namespace RenriTia._0_.Tests
             {
                 mail.Append("From: " + from + "\n");
             }
-            mail.Append("To: Bob <bob@example.com>\nDate: Mon, 25 Dec 2023 10:00:00 +0000\n" + headers);
+            mail.Append("To: Bob <bob@example.com>\n" + (headers.Contains("Date:") ? "" : "Date: Mon, 25 Dec 2023 10:00:00 +0000\n") + headers);
             if (subject != null)
             {
                 mail.Append("Subject: " + subject + "\n");
