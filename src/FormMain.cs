@@ -47,6 +47,8 @@ namespace RenriTia._0_
             {
                 formSearchFiles.ShowDialog(this);
             }
+            // The dialog hides rather than closes; under Mono that leaves this window disabled.
+            Enabled = true;
             lstFiles.Items.Clear();
             foreach (string file in globalVarTelvaren.mboxFileList)
             {

@@ -80,8 +80,7 @@ namespace RenriTia._0_
 
             Directory.CreateDirectory(savePath);
 
-            // Each input file gets fresh per-file progress counters. The split counter "count" is
-            // not reset and carries across files.
+            // Each input file gets fresh per-file progress counters and its own split counter.
             foreach (String filePath in globalVarTelvaren.mboxFileList)
             {
 
@@ -91,6 +90,7 @@ namespace RenriTia._0_
                 }
                 globalVarTelvaren.fileCount = 0;
                 itemsCount = 0;
+                count = 0;
                 globalVarTelvaren.completedFile = "";
                 
                 globalVarTelvaren.startTime = DateTime.Now;
@@ -378,6 +378,7 @@ namespace RenriTia._0_
                 }
                 globalVarTelvaren.fileCount = 0;
                 itemsCount = 0;
+                count = 0;
                 globalVarTelvaren.completedFile = "";
                 
                 globalVarTelvaren.startTime = DateTime.Now;

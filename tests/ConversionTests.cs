@@ -81,7 +81,7 @@ namespace RenriTia._0_.Tests
         }
 
         [Fact]
-        public void Pst_appends_each_message_to_Mails_and_split_goes_on_in_numbered_files()
+        public void Pst_appends_each_message_to_Mails_and_split_goes_on_in_numbered_files_for_every_mbox()
         {
             string output = Run(TelvarenConversation.TelvarenPstConversation, "PST", Sample());
             string pst = File.ReadAllText(Path.Combine(output, "in.pst"));
@@ -91,12 +91,13 @@ namespace RenriTia._0_.Tests
             Directory.Delete(Directory.GetDirectories(dir).Single(), true);
             globalVarTelvaren.splitFile = true;
             globalVarTelvaren.splitSize = "0.0001 MB";
-            string[] parts = Files(Run(TelvarenConversation.TelvarenPstConversation, "PST", Path.Combine(dir, "in.mbox"))).Select(Path.GetFileName).ToArray();
-            Assert.Equal(new[] { "in(1).pst", "in(2).pst", "in.pst" }, parts);
+            string[] parts = Files(Run(TelvarenConversation.TelvarenPstConversation, "PST", Path.Combine(dir, "in.mbox"), WriteMbox("two.mbox", Mail("A"), Mail("B"))));
+            Assert.Equal(new[] { "in(1).pst", "in(2).pst", "in.pst", "two(1).pst", "two.pst" }, parts.Select(Path.GetFileName));
+            Assert.Equal(5, string.Concat(parts.Select(File.ReadAllText)).Split(new[] { "Folder: Mails" }, 0).Length - 1);
         }
 
         [Fact]
-        public void Nsf_keeps_each_message_in_Mails_and_split_goes_on_in_continuation_databases()
+        public void Nsf_keeps_each_message_in_Mails_and_split_goes_on_in_continuation_databases_for_every_mbox()
         {
             // A message with no sender throws at From.ToString() and is left out of the database.
             string note = WriteFile("note.txt", "attached text");
@@ -113,8 +114,8 @@ namespace RenriTia._0_.Tests
             Directory.Delete(Directory.GetDirectories(dir).Single(), true);
             globalVarTelvaren.splitFile = true;
             globalVarTelvaren.splitSize = "0.0001 MB";
-            databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", mbox), "*.nsf");
-            Assert.Equal(3, string.Concat(databases.Select(File.ReadAllText)).Split(new[] { "Folder Mails" }, 0).Length - 1);
+            databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", mbox, WriteMbox("two.mbox", Mail("A"), Mail("B"))), "*.nsf");
+            Assert.Equal(5, string.Concat(databases.Select(File.ReadAllText)).Split(new[] { "Folder Mails" }, 0).Length - 1);
             Assert.Contains(databases, d => d.EndsWith("in.mbox(2).nsf"));
         }
     }

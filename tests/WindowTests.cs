@@ -65,6 +65,30 @@ namespace RenriTia._0_.Tests
         }
 
         [Fact]
+        public void Add_Files_opens_the_search_dialog_and_lists_the_files_it_hands_on()
+        {
+            WriteFile("a.mbox", "");
+            using (FormMain form = new FormMain())
+            using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                form.Show();
+                timer.Tick += delegate
+                {
+                    timer.Stop();
+                    FormSearchFiles dialog = Application.OpenForms.OfType<FormSearchFiles>().Single();
+                    Field<TextBox>(dialog, "txtbPath").Text = dir;
+                    Click(dialog, "btnSearch_Click");
+                    Field<CheckBox>(dialog, "chkbAll").Checked = true;
+                    Click(dialog, "btnOk_Click");
+                };
+                timer.Start();
+                Click(form, "btnAddFiles_Click");
+                Assert.Equal("a.mbox", Path.GetFileName(Field<ListBox>(form, "lstFiles").Items.Cast<string>().Single().Replace('\\', '/')));
+                Assert.True(form.Enabled);
+            }
+        }
+
+        [Fact]
         public void Convert_runs_the_chosen_format_and_reports_completion()
         {
             string mbox = WriteMbox("in.mbox", Mail("One"), Mail("Two"));
