@@ -351,8 +351,9 @@ namespace RenriTia._0_
             // This database is created from the template with inherited design. Readers get access
             // through the "Default" ACL entry.
             db = dbTem.CreateFromTemplate("", savePath + nsfName + ".nsf", true);
-            // From here on savePath names the .nsf file rather than the output folder. Every later
-            // path built from it is relative to that file path.
+            // From here on savePath names the current .nsf file, and nsfFolder the output folder
+            // that every database is created in.
+            string nsfFolder = savePath;
             savePath = savePath + nsfName + ".nsf";
             db.Title = System.Windows.Forms.Application.CompanyName;
             db.GrantAccess("Default", ACLLEVEL.ACLLEVEL_READER);
@@ -388,10 +389,10 @@ namespace RenriTia._0_
                 // The name keeps the mbox extension, e.g. "inbox.mbox" gives "inbox.mbox.nsf".
                 nsfName = mboxFileName;
                 
-                if (File.Exists(savePath + nsfName + ".nsf"))
+                if (File.Exists(nsfFolder + nsfName + ".nsf"))
                 {
                     int i = 1;
-                    while (File.Exists(savePath + nsfName + "_" + i.ToString() + ".nsf"))
+                    while (File.Exists(nsfFolder + nsfName + "_" + i.ToString() + ".nsf"))
                     {
                         i++;
                     }
@@ -399,8 +400,8 @@ namespace RenriTia._0_
 
                 }
 
-                db = dbTem.CreateFromTemplate("", savePath + nsfName + ".nsf", true);
-                savePath = savePath + nsfName + ".nsf";
+                db = dbTem.CreateFromTemplate("", nsfFolder + nsfName + ".nsf", true);
+                savePath = nsfFolder + nsfName + ".nsf";
                 db.Title = System.Windows.Forms.Application.CompanyName;
                 db.GrantAccess("Default", ACLLEVEL.ACLLEVEL_READER);
 
@@ -437,7 +438,7 @@ namespace RenriTia._0_
                                 }
                                 else
                                 {
-                                    nsfInfo = new FileInfo((Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf"));
+                                    nsfInfo = new FileInfo((nsfFolder + nsfName + "(" + count.ToString() + ").nsf"));
                                 }
 
                                 if (globalVarTelvaren.splitSize.Contains("MB"))
@@ -453,11 +454,11 @@ namespace RenriTia._0_
                                 {
                                     count++;
                                     count++;
-                                    db = dbTem.CreateFromTemplate("", Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf", true);
+                                    db = dbTem.CreateFromTemplate("", nsfFolder + nsfName + "(" + count.ToString() + ").nsf", true);
                                     db.Title = System.Windows.Forms.Application.CompanyName;
                                     db.GrantAccess("Default", ACLLEVEL.ACLLEVEL_READER);
 
-                                    db = dbDirectory.OpenDatabase(Path.GetDirectoryName(savePath) + @"\" + nsfName + "(" + count.ToString() + ").nsf");
+                                    db = dbDirectory.OpenDatabase(nsfFolder + nsfName + "(" + count.ToString() + ").nsf");
 
                                 }
                             }
@@ -1088,9 +1089,9 @@ namespace RenriTia._0_
         {
             try
             {
-                // The work copy uses a fixed scratch name, so only one merge can run at a time. If
-                // an old copy is left behind, File.Copy throws and the whole merge is skipped.
-                File.Copy(filePath + ".pdf", tempPath + "ushu.pdf");
+                // The work copy uses a fixed scratch name, so only one merge can run at a time. An
+                // old copy left behind by a skipped merge is overwritten.
+                File.Copy(filePath + ".pdf", tempPath + "ushu.pdf", true);
             PdfReader reader = new PdfReader(tempPath + "ushu.pdf");
             Document document = new iTextSharp.text.Document();
             MemoryStream ms = new MemoryStream();

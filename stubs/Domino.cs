@@ -221,8 +221,10 @@ namespace Domino
 
         public NotesEmbeddedObject EmbedObject(EMBED_TYPE type, string classObj, string path, string name)
         {
-            // Only the file's name is recorded. The caller joins paths with '\', which Mono on Linux does not treat as a separator.
-            text.Append("    Embedded file: " + path.Substring(path.LastIndexOfAny(new[] { '/', '\\' }) + 1) + "\n");
+            // The database holds the attached file itself: its name, then its bytes in base64. The
+            // caller joins paths with '\', which Mono on Linux does not treat as a separator.
+            text.Append("    Embedded file: " + path.Substring(path.LastIndexOfAny(new[] { '/', '\\' }) + 1) + "\n    "
+                + Convert.ToBase64String(File.ReadAllBytes(path)) + "\n");
             return new NotesEmbeddedObject();
         }
     }

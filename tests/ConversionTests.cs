@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -97,26 +98,32 @@ namespace RenriTia._0_.Tests
         }
 
         [Fact]
-        public void Nsf_keeps_each_message_in_Mails_and_split_goes_on_in_continuation_databases_for_every_mbox()
+        public void Nsf_keeps_each_message_in_Mails_of_a_database_named_after_its_mbox_and_split_goes_on_in_continuation_databases()
         {
+            Func<string, int> documents = database => File.ReadAllText(database).Split(new[] { "Folder Mails" }, 0).Length - 1;
             // A message with no sender throws at From.ToString() and is left out of the database.
             string note = WriteFile("note.txt", "attached text");
             string mbox = WriteMbox("in.mbox", Mail("Hello", attachments: new[] { note }), Mail("Second"), Mail("Third", "Body three"), Mail("Nobody", from: null));
-            string[] databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", mbox), "*.nsf");
-            string nsf = string.Concat(databases.Select(File.ReadAllText));
-            Assert.Equal(3, nsf.Split(new[] { "Folder Mails" }, 0).Length - 1);
+            string[] databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", mbox, WriteMbox("two.mbox", Mail("A"), Mail("B"))), "*.nsf");
+            Assert.EndsWith("_Converted_NSF.nsf", databases[0]);
+            Assert.Equal(new[] { "in.mbox.nsf", "two.mbox.nsf" }, databases.Skip(1).Select(Path.GetFileName));
+            Assert.Equal(new[] { 0, 3, 2 }, databases.Select(documents));
+            string nsf = File.ReadAllText(databases[1]);
             Assert.DoesNotContain("Nobody", nsf);
             Assert.Contains("Hello", nsf);
             Assert.Contains("alice@example.com", nsf);
             Assert.Contains("Body three", nsf);
-            Assert.Contains("note.txt", nsf);
+            Assert.Contains("note.txt\n    " + Convert.ToBase64String(Encoding.UTF8.GetBytes("attached text")), nsf);
 
+            // The size is in the attachments: 0.01 MB holds two messages of 6 KB each.
             Directory.Delete(Directory.GetDirectories(dir).Single(), true);
             globalVarTelvaren.splitFile = true;
-            globalVarTelvaren.splitSize = "0.0001 MB";
-            databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", mbox, WriteMbox("two.mbox", Mail("A"), Mail("B"))), "*.nsf");
-            Assert.Equal(5, string.Concat(databases.Select(File.ReadAllText)).Split(new[] { "Folder Mails" }, 0).Length - 1);
-            Assert.Contains(databases, d => d.EndsWith("in.mbox(2).nsf"));
+            globalVarTelvaren.splitSize = "0.01 MB";
+            string[] big = { WriteFile("big.bin", new string('x', 6000)) };
+            databases = Files(Run(TelvarenConversation.TelvarenNsfConversation, "NSF", WriteMbox("a.mbox", Mail("A", attachments: big), Mail("B", attachments: big), Mail("C", attachments: big)),
+                WriteMbox("b.mbox", Mail("D", attachments: big), Mail("E", attachments: big), Mail("F", attachments: big))), "*.nsf");
+            Assert.Equal(new[] { "a.mbox(2).nsf", "a.mbox.nsf", "b.mbox(2).nsf", "b.mbox.nsf" }, databases.Skip(1).Select(Path.GetFileName));
+            Assert.Equal(new[] { 1, 2, 1, 2 }, databases.Skip(1).Select(documents));
         }
     }
 }

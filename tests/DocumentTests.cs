@@ -58,10 +58,12 @@ namespace RenriTia._0_.Tests
         }
 
         [Fact]
-        public void Pdf_embeds_the_attachments_into_the_message_pdf()
+        public void Pdf_embeds_the_attachments_into_the_message_pdf_after_a_message_without_any()
         {
-            byte[] pdf = File.ReadAllBytes(Path.Combine(ConvertPdf("embedAttach"), "Hello.pdf"));
-            Assert.Contains("/EmbeddedFile", System.Text.Encoding.ASCII.GetString(pdf));
+            string note = WriteFile("note.txt", "attached text");
+            string output = ConvertPdf("embedAttach", Mail("First", "No files"), Mail("Hello", "Body one", attachments: new[] { note }));
+            Assert.DoesNotContain("/EmbeddedFile", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(output, "First.pdf"))));
+            Assert.Contains("/EmbeddedFile", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(Path.Combine(output, "Hello.pdf"))));
         }
 
         [Fact]
