@@ -70,23 +70,23 @@ namespace RenriTia._0_
         {
             // Reset so a Stop from an earlier search does not end this one at once.
             stopSearch = false;
+            btnSearch.Enabled = false;
             progressBar1.Style = ProgressBarStyle.Marquee;
             // DoEvents lets the marquee start and the Stop button appear before the blocking
             // directory listing below.
             Application.DoEvents();
             label3.Visible = true;
             btnStop.Visible = true;
-            string[] allDirectories = Directory.GetDirectories(txtbPath.Text);
             // These system folders are skipped, both as the chosen root and at any depth below.
             if (!txtbPath.Text.Contains("$RECYCLE.BIN") && !txtbPath.Text.Contains("System Volume Information"))
             {
                 try
                 {
                     // Path.GetExtension returns "" for a name with no dot, so extensionless files
-                    // are listed too. For example, "Inbox" and "a.mbx" match, but "a.txt" does
-                    // not.
+                    // are listed too. Case is ignored. For example, "Inbox", "a.mbx" and "B.MBOX"
+                    // match, but "a.txt" does not.
                     IEnumerable<string> enumerable = from s in Directory.EnumerateFiles(txtbPath.Text + "\\", "*.*")
-                                                     where Path.GetExtension(s) == ".mbox" || Path.GetExtension(s) == ".mbx" || Path.GetExtension(s) == ".mbs" || Path.GetExtension(s) == ""
+                                                     where Path.GetExtension(s).ToLower() == ".mbox" || Path.GetExtension(s).ToLower() == ".mbx" || Path.GetExtension(s).ToLower() == ".mbs" || Path.GetExtension(s) == ""
                                                      select s;
                     foreach (string item in enumerable)
                     {
@@ -99,8 +99,9 @@ namespace RenriTia._0_
                         // thread and set stopSearch. Without it the loop would never see the flag.
                         Application.DoEvents();
                     }
-                    // An exception in the root file listing lands in the empty catch and also
-                    // skips all subfolders.
+                    // An exception in the root file or folder listing lands in the empty catch and
+                    // also skips all subfolders.
+                    string[] allDirectories = Directory.GetDirectories(txtbPath.Text);
                     GetAlldirectories(allDirectories);
                 }
                 catch
@@ -116,6 +117,7 @@ namespace RenriTia._0_
             progressBar1.Style = ProgressBarStyle.Continuous;
             label3.Visible = false;
             btnStop.Visible = false;
+            btnSearch.Enabled = true;
         }
         /// <summary>
         /// Recursive, depth-first walk that appends matches to dgvFiles. Each break leaves only its
@@ -136,7 +138,7 @@ namespace RenriTia._0_
                     try
                     {
                         IEnumerable<string> enumerable = from s in Directory.EnumerateFiles(text, "*.*")
-                                                         where Path.GetExtension(s) == ".mbox" || Path.GetExtension(s) == ".mbx" || Path.GetExtension(s) == ".mbs" || Path.GetExtension(s) == ""
+                                                         where Path.GetExtension(s).ToLower() == ".mbox" || Path.GetExtension(s).ToLower() == ".mbx" || Path.GetExtension(s).ToLower() == ".mbs" || Path.GetExtension(s) == ""
                                                          select s;
                         foreach (string item in enumerable)
                         {

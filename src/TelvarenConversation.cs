@@ -226,6 +226,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
                 // The pause keeps the per-file "completed" state visible to the progress UI before
@@ -541,6 +542,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
                 Thread.Sleep(1000);
@@ -773,6 +775,10 @@ namespace RenriTia._0_
                                             { }
 
                                         }
+                                        else
+                                        {
+                                            File.Move(s, savePath + mboxFileName + @"\" + fileName + ".pdf");
+                                        }
                                     }
                                     else
                                     {
@@ -851,6 +857,7 @@ namespace RenriTia._0_
                     {}
                
                 }// mail loop
+                fs.Close();
                 // After the last message, every PDF in the mbox output folder is merged into
                 // "<mbox>.pdf" and the individual files are deleted.
                 if (globalVarTelvaren.singleFile == true)
@@ -1087,12 +1094,13 @@ namespace RenriTia._0_
         /// </summary>
         public static void MergeAttachment(String filePath,String attchPath)
         {
+            PdfReader reader = null;
             try
             {
                 // The work copy uses a fixed scratch name, so only one merge can run at a time. An
                 // old copy left behind by a skipped merge is overwritten.
                 File.Copy(filePath + ".pdf", tempPath + "ushu.pdf", true);
-            PdfReader reader = new PdfReader(tempPath + "ushu.pdf");
+            reader = new PdfReader(tempPath + "ushu.pdf");
             Document document = new iTextSharp.text.Document();
             MemoryStream ms = new MemoryStream();
             PdfWriter copy = PdfWriter.GetInstance(document, ms);
@@ -1143,7 +1151,11 @@ namespace RenriTia._0_
             }
             }
             catch
-            { }
+            {
+                // A failed merge still releases the work copy, so the next merge can overwrite it.
+                if (reader != null)
+                    reader.Close();
+            }
 
         }
 
@@ -1314,6 +1326,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -1430,6 +1443,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -1552,6 +1566,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -1672,6 +1687,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -1861,6 +1877,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -2036,6 +2053,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -2156,6 +2174,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -2271,6 +2290,7 @@ namespace RenriTia._0_
                     {
                     }
                 }
+                fs.Close();
 
                 globalVarTelvaren.mboxName = "";
                 globalVarTelvaren.completedFile = filePath;
@@ -2336,7 +2356,7 @@ namespace RenriTia._0_
 
             string[] splitdate;
 
-            // The date is split on "-" or "/", depending on the current culture's format. The
+            // The date is split on "-", "/" or ".", depending on the current culture's format. The
             // parts are taken in the culture's order, so "DD-MM-YYYY" labels hold only when that
             // culture writes day first. For example "25/12/2023" gives [25, 12, 2023], and
             // YYYY-MM-DD then yields "2023-12-25".
@@ -2346,7 +2366,7 @@ namespace RenriTia._0_
             }
             else
             {
-                splitdate = mailDate.Split('/');
+                splitdate = mailDate.Split('/', '.');
             }
             if (globalVarTelvaren.nameFormat == "Subject + Date(DD - MM - YYYY)")
             {

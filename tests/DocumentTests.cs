@@ -95,6 +95,14 @@ namespace RenriTia._0_.Tests
             string output = ConvertPdf("singleFile", Mail("Hello", "Body one"), Mail("Second", "Body two"));
             Assert.Equal(new[] { "in.mbox.pdf" }, Directory.GetFiles(output).Select(Path.GetFileName));
             Assert.Equal(2, Pages(Path.Combine(output, "in.mbox.pdf")));
+
+            // With append, a message whose attachment has no converter still goes into the merge.
+            Directory.Delete(dir, true);
+            Directory.CreateDirectory(dir);
+            globalVarTelvaren.appendAttach = true;
+            string odd = WriteFile("data.xyz", "?");
+            output = ConvertPdf("singleFile", Mail("Odd", "Body odd", attachments: new[] { odd }), Mail("Second", "Body two"));
+            Assert.Equal(2, Pages(Path.Combine(output, "in.mbox.pdf")));
         }
 
         [Fact]

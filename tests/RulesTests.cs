@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Aspose.Email;
@@ -21,6 +22,18 @@ namespace RenriTia._0_.Tests
         {
             globalVarTelvaren.nameFormat = nameFormat;
             Assert.Equal(expected, TelvarenConversation.filenameCreation("25-12-2023 10:00:00", subject, "a@b.c"));
+
+            // A culture that writes the date with dots, as the converters pass it in.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(expected, TelvarenConversation.filenameCreation(new DateTime(2023, 12, 25, 10, 0, 0).ToString(), subject, "a@b.c"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private MailMessage[] Messages()

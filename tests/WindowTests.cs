@@ -33,6 +33,10 @@ namespace RenriTia._0_.Tests
             using (FormSearchFiles dialog = SearchedDialog())
             {
                 Assert.Equal(new[] { "a.mbox", "c.mbx", "d.mbs", "Inbox" }, Listed(dialog));
+                // A folder that went away after Browse ends the search like any other.
+                Field<TextBox>(dialog, "txtbPath").Text = Path.Combine(dir, "gone");
+                Click(dialog, "btnSearch_Click");
+                Assert.Equal(ProgressBarStyle.Continuous, Field<ProgressBar>(dialog, "progressBar1").Style);
                 Field<CheckBox>(dialog, "chkbAll").Checked = true;
                 Field<DataGridView>(dialog, "dgvFiles").Rows[0].Cells[0].Value = false;
                 Click(dialog, "btnOk_Click");
