@@ -189,7 +189,7 @@ namespace RenriTia._0_
                                 // Once the part reaches the limit, the counter advances and a
                                 // fresh store is created with the same folder set. Later messages
                                 // go to that store.
-                                if (Convert.ToDouble(pstInfo.Length) >= maxSize)
+                                if (pstInfo.Length >= maxSize)
                                 {
                                     count++;
                                     outPst = PersonalStorage.Create((savePath + pstName + "(" + count.ToString() + ").pst"), FileFormatVersion.Unicode);
@@ -451,7 +451,7 @@ namespace RenriTia._0_
                                     maxSize = Convert.ToDouble(globalVarTelvaren.splitSize.Replace(" GB", "")) * 1024 * 1024 * 1024;
                                 }
 
-                                if (Convert.ToDouble(nsfInfo.Length) >= maxSize)
+                                if (nsfInfo.Length >= maxSize)
                                 {
                                     count++;
                                     count++;
@@ -517,7 +517,7 @@ namespace RenriTia._0_
                                     // the scratch folder.
                                     string atchName = Path.GetFileName(atch.Name.Replace(":", ""));
                                     atch.Save(tempPath + atchName);
-                                    NotesEmbeddedObject o = body.EmbedObject(EMBED_TYPE.EMBED_ATTACHMENT, "", tempPath + atchName, "Attachment");
+                                    body.EmbedObject(EMBED_TYPE.EMBED_ATTACHMENT, "", tempPath + atchName, "Attachment");
 
                                 }
 
@@ -930,7 +930,6 @@ namespace RenriTia._0_
                     if (extn == ".doc")
                     {
 
-                        FileInfo fileInf = new FileInfo(atchFile);
                         string strFilePathPDF = null;
                         strFilePathPDF = savePath+mboxName + @"/" + file +  ".pdf";
                         int retcode;
@@ -950,7 +949,6 @@ namespace RenriTia._0_
                     else if (extn == ".docx")
                     {
 
-                        FileInfo fileInf = new FileInfo(atchFile);
                         string strFilePathPDF = null;
                         strFilePathPDF = savePath + mboxName + @"/" + file + ".pdf";
 
@@ -1051,14 +1049,13 @@ namespace RenriTia._0_
                     }
                     else if (extn == ".txt")
                     {
-                        string HtmlFilePath = atchFile;
 
                         string strFilePathPDF = null;
                         strFilePathPDF = savePath + mboxName + @"/" + file + ".pdf";
 
                         // The text is passed to the HTML engine unchanged, so markup characters in
                         // it are interpreted as HTML.
-                        string someHtml = File.ReadAllText(HtmlFilePath);
+                        string someHtml = File.ReadAllText(atchFile);
                         var htmlToPdf  = new HtmlToPdfConverter();
                         var pdfBytes =htmlToPdf.GeneratePdf(someHtml);
                         System.IO.File.WriteAllBytes(strFilePathPDF, pdfBytes);
@@ -1069,7 +1066,7 @@ namespace RenriTia._0_
                         string strFilePathPDF = null;
                         strFilePathPDF = savePath + mboxName + @"/" + file + ".pdf";
 
-                        Int32 retcode = pdfVision.ConvertImageFileToPDFFile(atchFile, strFilePathPDF);
+                        pdfVision.ConvertImageFileToPDFFile(atchFile, strFilePathPDF);
 
                     }
                     else if(extn ==".pdf")
@@ -1139,9 +1136,6 @@ namespace RenriTia._0_
 
             reader.Close();
             ms.Close();
-            string folder = filePath.Substring(0, filePath.LastIndexOf("/"));
-            string fileName = folder.Substring(folder.LastIndexOf("\\") + 1);
-            folder = folder.Replace(fileName, "");
 
             File.Delete(tempPath + "ushu.pdf");
 
